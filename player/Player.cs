@@ -128,7 +128,7 @@ public static class Player {
 		return part.renderer.material.GetColor("_TintColor").a;
 	}
 
-	public static string Status() {
+	static string Status() {
 		return string.Format("time {0:F2} | skeleton {1} {2} | camera x {3:F2} | keys {4} | ambience {5:F2}\n", Time.time, skeleton.transform.position,
 				skeleton.transform.GetChild(0).GetComponent<Animation>().lastClip, gameCamera.transform.position.x,
 				string.Join(" ", Enumerable.Range(1, 5).Select(i => main.transform.Find("InstrumentKey" + i).renderer.material.GetVector("_Multiplier").x.ToString("F2"))),

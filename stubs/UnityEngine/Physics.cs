@@ -9,8 +9,9 @@ namespace UnityEngine {
 		public static Camera main {
 			get {
 				foreach (GameObject gameObject in Engine.objects) {
-					if (gameObject.GetComponent<Camera>() != null) {
-						return gameObject.GetComponent<Camera>();
+					Camera camera = gameObject.GetComponent<Camera>();
+					if (camera != null) {
+						return camera;
 					}
 				}
 				return null;
@@ -56,7 +57,7 @@ namespace UnityEngine {
 	}
 
 	public class NavMeshAgent : Component {
-		public float speed = 3.5f;
+		float speed = 3.5f;
 		public Vector3 velocity;
 		Vector3 destination;
 		bool walking;
