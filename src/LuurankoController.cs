@@ -79,5 +79,6 @@ public class LuurankoController : MonoBehaviour {
 
 	public void OnPlayingNote() {
 		this.state = State.PLAYING;
+		this.activeState = State.NONE;
 	}
 }

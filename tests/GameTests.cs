@@ -69,10 +69,12 @@ public class GameTests {
 		Assert.True(Part(Player.main, "InstrumentKey1").renderer.material.GetVector("_Multiplier").x < 0.5f);
 		Assert.Equal(1.0f, Part(Player.main, "InstrumentKey2").renderer.material.GetVector("_Multiplier").x);
 		Assert.Equal("playnote", Clip(body));
+		Play("wait 0.6", "key 5", "wait 0.6");
+		Assert.Equal("playnote", Clip(body));
 		Play("wait 1.5");
 		Assert.Equal("idle", Clip(body));
 
-		Assert.Contains("sound SWrong", Play("key 2"));
+		Assert.Contains("sound SWrong", Play("key 4"));
 		Assert.DoesNotContain("sound", Play("key 3", "wait 0.8", "key 4"));
 		Assert.Contains("sound SB3", Play("wait 0.2", "key 3"));
 	}
