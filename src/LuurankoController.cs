@@ -21,8 +21,8 @@ public class LuurankoController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector3 axx = this.GetComponent<NavMeshAgent>().velocity;
-		float speed = Vector3.Magnitude(axx);
+		Vector3 velocity = this.GetComponent<NavMeshAgent>().velocity;
+		float speed = Vector3.Magnitude(velocity);
 		if(speed > 1.0f) {
 			state = State.MOVING;
 		} else if(this.state == State.MOVING) {
