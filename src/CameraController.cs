@@ -14,7 +14,7 @@ public class CameraController : MonoBehaviour
 	
 	private Vector3 copyPosition(Transform tm) {
 		Vector3 v = tm.position;
-		return new Vector3(v.x, tm.position.y, tm.position.z);
+		return new Vector3(v.x, v.y, v.z);
 	}
 
 	void Start ()
