@@ -23,7 +23,7 @@ public class InstrumentKey : MonoBehaviour {
 		this.cooldownTimer = Mathf.Max(this.cooldownTimer, 0.0f);
 
 		float translucency = Mathf.Max(1.0f - 0.7f*this.keyDownAnimation - this.cooldownTimer*0.7f, 0.15f);
-		this.GetComponent<MeshRenderer>().renderer.material.SetVector("_Multiplier", new Vector4(translucency, 0.0f, 0.0f, 0.0f));
+		this.GetComponent<MeshRenderer>().material.SetVector("_Multiplier", new Vector4(translucency, 0.0f, 0.0f, 0.0f));
 		this.transform.position = this.initialPosition + new Vector3(0.0f, 0.0f, (translucency-1.0f)*0.5f);
 	}
 
